@@ -136,10 +136,10 @@ public class GameManager : MonoBehaviour
         if (endSequenceAnimator == null)
         {
             // Looked up by tag only when no animator is assigned. An object with that tag must
-            // exist or this throws.
+            // exist or this throws. The end animation plays either way.
             endSequenceAnimator = GameObject.FindWithTag("animatorIneed").GetComponent<Animator>();
-            endSequenceAnimator.Play("cutscene_end");
         }
+        endSequenceAnimator.Play("cutscene_end");
 
         yield return new WaitForSeconds(3f);
 

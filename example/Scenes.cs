@@ -1,0 +1,153 @@
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.SceneManagement;
+
+/// <summary>
+/// The game's four scenes, built in code as the level designer laid them out, and registered in
+/// build order as Unity's build settings would. Serialized fields are set as Unity's loader would.
+/// </summary>
+public static class Scenes
+{
+    public static GameObject MenuCanvas, IngameCanvas, ChaosBar, Tally, EndCamera, Player, Pet;
+    public static Text TimerText, TallyText;
+    public static Image ChaosFill;
+    public static Animator EndAnimator;
+    public static Transform Head;
+
+    public static void Register()
+    {
+        SceneManager.BuildSettings[0] = Intro;
+        SceneManager.BuildSettings[1] = Menu;
+        SceneManager.BuildSettings[2] = Room;
+        SceneManager.BuildSettings[3] = PlayerAndPet;
+    }
+
+    private static void Intro()
+    {
+        var intro = Make("Intro", Vector3.zero);
+        intro.AddComponent<Animation>().clip = new AnimationClip { name = "intro", length = 3f };
+        intro.AddComponent<CutsceneTransition>();
+    }
+
+    private static void Menu()
+    {
+        Make("MenuCamera", new Vector3(0, 2, -8), null, "MainCamera").AddComponent<Camera>();
+        var endCameraSpot = Make("EndCameraSpot", new Vector3(0, 8, -9));
+        EndCamera = Make("EndCamera", new Vector3(0, 2, -8));
+        EndCamera.AddComponent<Camera>();
+        EndCamera.SetActive(false);
+        EndAnimator = Make("EndAnimator", Vector3.zero, null, "animatorIneed").AddComponent<Animator>();
+
+        var manager = Make("GameManager", Vector3.zero);
+        var timer = manager.AddComponent<Timer>();
+        manager.GetComponent<AudioSource>().clip = new AudioClip { name = "music", length = 60f };
+        manager.AddComponent<GameManager>()
+            .Set("timer", timer)
+            .Set("endCameraPosition", endCameraSpot.transform)
+            .Set("endCam", EndCamera);
+
+        var ui = Make("UI", Vector3.zero);
+        MenuCanvas = Make("MainMenuCanvas", Vector3.zero, ui.transform);
+        var menu = MenuCanvas.AddComponent<MenuHandler>();
+        menu.MainMenuCanvas = MenuCanvas;
+        menu.credits = Make("Credits", Vector3.zero, MenuCanvas.transform);
+        IngameCanvas = Make("IngameCanvas", Vector3.zero, ui.transform);
+        TimerText = Make("TimerText", Vector3.zero, IngameCanvas.transform).AddComponent<Text>();
+        ChaosBar = Make("ChaosBar", Vector3.zero, IngameCanvas.transform);
+        ChaosFill = ChaosBar.AddComponent<Image>();
+        IngameCanvas.SetActive(false);
+        Tally = Make("Tally", Vector3.zero, ui.transform);
+        TallyText = Tally.AddComponent<Text>();
+        Tally.SetActive(false);
+        var uiManager = ui.AddComponent<UIManager>()
+            .Set("ingameCanvas", IngameCanvas)
+            .Set("chaosBar", ChaosBar)
+            .Set("tally", Tally)
+            .Set("timerText", TimerText)
+            .Set("tallyText", TallyText);
+        uiManager.MainMenuCanvas = MenuCanvas;
+    }
+
+    private static void Room()
+    {
+        Make("RoomObjectManager", Vector3.zero).AddComponent<RoomObjectManager>();
+    }
+
+    private static void PlayerAndPet()
+    {
+        Player = Make("Player", new Vector3(0, 0.9f, -6), null, "Player");
+        var body = Player.AddComponent<Rigidbody>();
+        Player.AddComponent<BoxCollider>().size = new Vector3(0.6f, 1.8f, 0.6f);
+        var rotationY = Make("RotationY", Vector3.zero, Player.transform);
+        var rotationX = Make("RotationX", Vector3.zero, rotationY.transform);
+        var head = Make("Head", new Vector3(0, 0.8f, 0), Player.transform);
+        Head = head.transform;
+        var controller = Player.AddComponent<Player_Controller>()
+            .Set("ownTransform", Player.transform)
+            .Set("ownRigidbody", body)
+            .Set("headTransform", head.transform)
+            .Set("rotationHolderY", rotationY.transform)
+            .Set("rotationHolderX", rotationX.transform);
+
+        var arms = Make("Arms", new Vector3(0, 0.8f, 0), Player.transform);
+        var follower = arms.AddComponent<Player_HeadController>();
+        follower.ownTransform = arms.transform;
+        follower.playerBody = head.transform;
+        var visuals = Make("ArmVisuals", Vector3.zero, Player.transform);
+        var matcherType = typeof(Player_ArmVisualUpdater).GetNestedType("TransformMatcher", BindingFlags.NonPublic);
+        var matchers = System.Array.CreateInstance(matcherType, 2);
+        matchers.SetValue(Arm("Right", 0.35f, true, controller, arms.transform, visuals.transform, matcherType), 0);
+        matchers.SetValue(Arm("Left", -0.35f, false, controller, arms.transform, visuals.transform, matcherType), 1);
+        visuals.AddComponent<Player_ArmVisualUpdater>().Set("matchTransforms", matchers);
+    }
+
+    /// <summary>
+    /// One arm: the grabber with its trigger in front, the hand and elbow positioners, and the mesh
+    /// bones that follow them.
+    /// </summary>
+    private static object Arm(string side, float x, bool isRight, Player_Controller controller, Transform arms, Transform visuals, System.Type matcherType)
+    {
+        var arm = Make(side + "Arm", new Vector3(x, -0.3f, 0.2f), arms);
+        var trigger = arm.AddComponent<BoxCollider>();
+        trigger.isTrigger = true;
+        trigger.center = new Vector3(0, -0.6f, 0.9f);
+        trigger.size = new Vector3(1.2f, 2f, 1.4f);
+        var hand = Make(side + "Hand", new Vector3(0, 0, 0.7f), arm.transform);
+        var elbow = Make(side + "ElbowPositioner", new Vector3(0, -0.15f, 0.35f), arm.transform);
+        arm.AddComponent<ArmGrabber>()
+            .Set("playerController", controller)
+            .Set("handPosition", hand.transform)
+            .Set("isRightArm", isRight)
+            .Set("inputString", "Pickup" + side);
+
+        var meshParent = Make(side + "ArmMesh", Vector3.zero, visuals);
+        var shoulder = Make(side + "Shoulder", Vector3.zero, meshParent.transform);
+        var meshElbow = Make(side + "Elbow", new Vector3(0, 0.4f, 0), shoulder.transform);
+        var matcher = System.Activator.CreateInstance(matcherType);
+        matcher.Set("MeshParent", meshParent.transform)
+            .Set("MeshShoulder", shoulder.transform)
+            .Set("MeshElbow", meshElbow.transform)
+            .Set("PositionerParent", arm.transform)
+            .Set("PositionerElbow", elbow.transform)
+            .Set("PositionerHand", hand.transform);
+        return matcher;
+    }
+
+    private static GameObject Make(string name, Vector3 localPosition, Transform parent = null, string tag = "Untagged")
+    {
+        var made = new GameObject(name) { tag = tag };
+        made.transform.parent = parent;
+        made.transform.localPosition = localPosition;
+        return made;
+    }
+
+    /// <summary>
+    /// Sets a serialized field, private or not, as Unity's loader does.
+    /// </summary>
+    private static T Set<T>(this T target, string field, object value)
+    {
+        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
+        return target;
+    }
+}
