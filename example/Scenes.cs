@@ -1,4 +1,5 @@
 using System.Reflection;
+using FMODUnity;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
@@ -56,6 +57,7 @@ public static class Scenes
         TimerText = Make("TimerText", Vector3.zero, IngameCanvas.transform).AddComponent<Text>();
         ChaosBar = Make("ChaosBar", Vector3.zero, IngameCanvas.transform);
         ChaosFill = ChaosBar.AddComponent<Image>();
+        ChaosBar.AddComponent<ChaosBarComponent>().Set("fillImage", ChaosFill);
         IngameCanvas.SetActive(false);
         Tally = Make("Tally", Vector3.zero, ui.transform);
         TallyText = Tally.AddComponent<Text>();
@@ -69,9 +71,53 @@ public static class Scenes
         uiManager.MainMenuCanvas = MenuCanvas;
     }
 
+    /// <summary>
+    /// The room: the manager first, the areas, four walls and the things in it, each a little above
+    /// where it is laid so that it settles.
+    /// </summary>
     private static void Room()
     {
         Make("RoomObjectManager", Vector3.zero).AddComponent<RoomObjectManager>();
+        Area("Floor", OrderAreaType.Floor, new Vector3(0, -0.5f, 0), new Vector3(20, 1, 20));
+        Area("Table", OrderAreaType.Table, new Vector3(4, 0.5f, 4), new Vector3(3, 1, 2));
+        Area("Shelf", OrderAreaType.Shelf, new Vector3(-5, 1.5f, 6), new Vector3(3, 0.2f, 1));
+        Area("Bin", OrderAreaType.Bin, new Vector3(5, 0.3f, -4), new Vector3(1.2f, 0.6f, 1.2f));
+        for (int side = 0; side < 4; side++)
+        {
+            float along = side < 2 ? 0 : side == 2 ? 10.5f : -10.5f, across = side == 0 ? 10.5f : side == 1 ? -10.5f : 0;
+            Make("Wall" + side, new Vector3(along, 6, across), null, "wall").AddComponent<BoxCollider>().size = side < 2 ? new Vector3(22, 12, 1) : new Vector3(1, 12, 22);
+        }
+        Thing("Book", OrderAreaType.Shelf, new Vector3(-2, 0.5f, -2));
+        Thing("Vase", OrderAreaType.Shelf, new Vector3(-5, 1.9f, 6));
+        Thing("Cup", OrderAreaType.Table, new Vector3(3.5f, 1.5f, 4));
+        Thing("Remote", OrderAreaType.Table, new Vector3(4.5f, 1.5f, 3.5f));
+        Thing("Plate", OrderAreaType.Table, new Vector3(-1, 0.5f, 5));
+        Thing("Lamp", OrderAreaType.Table, new Vector3(6, 0.5f, 0));
+        Thing("Mug", OrderAreaType.Table, new Vector3(-3, 0.5f, 3));
+        Thing("Ball", OrderAreaType.Floor, new Vector3(0, 0.5f, -5));
+        Thing("Shoe", OrderAreaType.Floor, new Vector3(-6, 0.5f, -6));
+        Thing("Toy", OrderAreaType.Floor, new Vector3(2, 0.5f, 2));
+        Thing("Trash", OrderAreaType.Bin, new Vector3(3, 0.5f, -7)).GetComponent<RoomObject>().Set("deleteWhenInCorrectArea", true);
+        var food = Thing("Food", OrderAreaType.Table, new Vector3(-2, 0.5f, 0), "food");
+        var smell = food.AddComponent<SphereCollider>();
+        smell.isTrigger = true;
+        food.AddComponent<Food>().Set("foodCollider", smell).Set("particles", food.AddComponent<ParticleSystem>());
+    }
+
+    private static void Area(string name, OrderAreaType type, Vector3 center, Vector3 size)
+    {
+        var area = Make(name, center);
+        area.AddComponent<BoxCollider>().size = size;
+        area.AddComponent<AreaComponent>().OrderAreas = new[] { type };
+    }
+
+    private static GameObject Thing(string name, OrderAreaType validArea, Vector3 position, string tag = "Untagged")
+    {
+        var thing = Make(name, position, null, tag);
+        thing.AddComponent<BoxCollider>().size = new Vector3(0.4f, 0.4f, 0.4f);
+        thing.AddComponent<StudioEventEmitter>().soundName = name;
+        thing.AddComponent<RoomObject>().validOrderAreas.Add(validArea);
+        return thing;
     }
 
     private static void PlayerAndPet()
@@ -88,7 +134,8 @@ public static class Scenes
             .Set("ownRigidbody", body)
             .Set("headTransform", head.transform)
             .Set("rotationHolderY", rotationY.transform)
-            .Set("rotationHolderX", rotationX.transform);
+            .Set("rotationHolderX", rotationX.transform)
+            .Set("rotationSpeed", 90f);
 
         var arms = Make("Arms", new Vector3(0, 0.8f, 0), Player.transform);
         var follower = arms.AddComponent<Player_HeadController>();

@@ -1,10 +1,14 @@
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
-/// Start and Update are empty, so this component does nothing at runtime.
+/// Fills the chaos bar's image with how messy the room is.
 /// </summary>
 public class ChaosBarComponent : MonoBehaviour
 {
+    [SerializeField]
+    private Image fillImage;
+
     void Start()
     {
 
@@ -12,6 +16,9 @@ public class ChaosBarComponent : MonoBehaviour
 
     void Update()
     {
-
+        if (RoomObjectManager.Instance)
+        {
+            fillImage.fillAmount = RoomObjectManager.Instance.ChaosBarFillAlpha;
+        }
     }
 }

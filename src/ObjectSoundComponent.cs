@@ -28,6 +28,9 @@ public class ObjectSoundComponent : MonoBehaviour
 
     public void PlayPickUpSound()
     {
-
+        if (emitter != null)
+        {
+            emitter.Play();
+        }
     }
 }

@@ -39,6 +39,11 @@ public class RoomObjectManager : MonoBehaviour
         else Destroy(this.gameObject);
     }
 
+    private void Start()
+    {
+        CreateChaos();
+    }
+
     /// <summary>
     /// Running totals are adjusted here; UpdateChaosScore recomputes both from the list.
     /// </summary>

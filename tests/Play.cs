@@ -45,4 +45,19 @@ public static class Play
     }
 
     public static int Count<T>() where T : Object => Object.FindObjectsOfType<T>().Length;
+
+    public static T Named<T>(string name) where T : Component => System.Array.Find(Object.FindObjectsOfType<T>(), c => c.name == name);
+
+    /// <summary>
+    /// Lays a room object down at a spot and lets it settle there.
+    /// </summary>
+    public static RoomObject Place(string name, Vector3 position)
+    {
+        var thing = Named<RoomObject>(name);
+        thing.transform.position = position;
+        thing.OwnRigidbody.velocity = Vector3.zero;
+        thing.OwnRigidbody.angularVelocity = Vector3.zero;
+        Engine.Run(1f);
+        return thing;
+    }
 }
