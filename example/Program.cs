@@ -107,12 +107,18 @@ public static class Program
         var lines = new List<string>();
         foreach (var roomObject in UnityEngine.Object.FindObjectsOfType<RoomObject>())
         {
-            lines.Add($"{roomObject.name} at {roomObject.transform.position}{(roomObject.IsHeld ? " held" : "")} chaos {roomObject.currentChaosScore}");
+            bool particles = roomObject.GetComponent<ParticleSystem>()?.isPlaying == true;
+            lines.Add($"{roomObject.name} at {roomObject.transform.position}{(roomObject.IsHeld ? " held" : "")}{(particles ? " particles" : "")} chaos {roomObject.currentChaosScore}");
         }
         if (Scenes.Player)
         {
             var look = Scenes.Head.eulerAngles;
             lines.Add($"player at {Scenes.Player.transform.position} looking {look}");
+        }
+        if (Scenes.Pet)
+        {
+            var body = UnityEngine.Object.FindObjectOfType<PetGrabber>().transform;
+            lines.Add($"pet at {Scenes.Pet.transform.position}, its body {(body.parent ? "on it" : "apart")}");
         }
         return lines.Count > 0 ? string.Join(Environment.NewLine, lines) : "no room is loaded";
     }

@@ -1,6 +1,7 @@
 using System.Reflection;
 using FMODUnity;
 using UnityEngine;
+using UnityEngine.AI;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 
@@ -123,7 +124,7 @@ public static class Scenes
     private static void PlayerAndPet()
     {
         Player = Make("Player", new Vector3(0, 0.9f, -6), null, "Player");
-        var body = Player.AddComponent<Rigidbody>();
+        var playerBody = Player.AddComponent<Rigidbody>();
         Player.AddComponent<BoxCollider>().size = new Vector3(0.6f, 1.8f, 0.6f);
         var rotationY = Make("RotationY", Vector3.zero, Player.transform);
         var rotationX = Make("RotationX", Vector3.zero, rotationY.transform);
@@ -131,7 +132,7 @@ public static class Scenes
         Head = head.transform;
         var controller = Player.AddComponent<Player_Controller>()
             .Set("ownTransform", Player.transform)
-            .Set("ownRigidbody", body)
+            .Set("ownRigidbody", playerBody)
             .Set("headTransform", head.transform)
             .Set("rotationHolderY", rotationY.transform)
             .Set("rotationHolderX", rotationX.transform)
@@ -147,6 +148,38 @@ public static class Scenes
         matchers.SetValue(Arm("Right", 0.35f, true, controller, arms.transform, visuals.transform, matcherType), 0);
         matchers.SetValue(Arm("Left", -0.35f, false, controller, arms.transform, visuals.transform, matcherType), 1);
         visuals.AddComponent<Player_ArmVisualUpdater>().Set("matchTransforms", matchers);
+
+        var poop = Thing("Poop", OrderAreaType.Bin, Vector3.zero);
+        poop.GetComponent<RoomObject>().Set("deleteWhenInCorrectArea", true);
+        poop.SetActive(false);
+        Pet = Make("Pet", new Vector3(-3, 0.2f, 2));
+        Pet.AddComponent<Rigidbody>();
+        Pet.AddComponent<BoxCollider>().size = new Vector3(0.6f, 0.4f, 0.8f);
+        var smell = Make("Smell", Vector3.zero, Pet.transform);
+        var smellRadius = smell.AddComponent<SphereCollider>();
+        smellRadius.isTrigger = true;
+        smellRadius.radius = 3;
+        var pet = Pet.AddComponent<PetAI>()
+            .Set("agent", Pet.AddComponent<NavMeshAgent>())
+            .Set("goToTransform", Make("PetTarget", Pet.transform.position).transform)
+            .Set("secondsToWaitFornewPoint", 3f)
+            .Set("secondsAfterPoop", 2f)
+            .Set("smellTime", 2f)
+            .Set("waitingTime", 1.5f)
+            .Set("jumpForce", 5f)
+            .Set("setSpeed", 2f)
+            .Set("smellradius", smellRadius)
+            .Set("radius", 14f)
+            .Set("poop", poop)
+            .Set("content", Make("PoopSpot", new Vector3(0, 0.3f, -0.5f), Pet.transform).transform);
+        smell.AddComponent<FoodSmeller>().pet = pet;
+        var home = Make("Home", new Vector3(0, 0.5f, 0), Pet.transform);
+        var body = Thing("PetBody", OrderAreaType.Floor, Vector3.zero, "pet");
+        body.transform.parent = home.transform;
+        body.transform.localPosition = Vector3.zero;
+        body.GetComponent<BoxCollider>().size = new Vector3(0.5f, 0.4f, 0.7f);
+        body.GetComponent<Rigidbody>().isKinematic = true;
+        body.AddComponent<PetGrabber>().Set("jumpCurve", new AnimationCurve(new Keyframe(0, 0), new Keyframe(0.5f, 1), new Keyframe(1, 0)));
     }
 
     /// <summary>

@@ -199,5 +199,9 @@ public class PetAI : MonoBehaviour
     private IEnumerator Jump()
     {
         yield return new WaitForEndOfFrame();
+        agent.enabled = false;
+        GetComponent<Rigidbody>().velocity = Vector3.up * jumpForce;
+        yield return new WaitForSeconds(waitingTime);
+        StartStateMachine();
     }
 }

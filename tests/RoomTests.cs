@@ -75,6 +75,7 @@ public class RoomTests
     public void J10_ChaosBarFollowsWhereObjectsLie()
     {
         Play.ToRound();
+        Scenes.Pet.SetActive(false);
         Engine.Run(6f);
         var trash = Play.Place("Trash", new Vector3(5, 0.9f, -4));
         var book = Play.Place("Book", new Vector3(-5, 1.9f, 6));
@@ -122,7 +123,7 @@ public class RoomTests
             Play.Place("Ball", new Vector3(0, 0.3f, 0));
             output.GetStringBuilder().Clear();
             Play.Press("PickupRight");
-            Assert.Equal("sound: Ball" + Environment.NewLine, output.ToString());
+            Assert.Single(output.ToString().Split(Environment.NewLine), line => line == "sound: Ball");
         }
         finally
         {
