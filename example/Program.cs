@@ -29,9 +29,8 @@ public static class Program
         }
     }
 
-    public static string Run(string[] words)
+    private static string Run(string[] words)
     {
-        string usage = "commands: wait SECONDS | press BUTTON | key KEYCODE | axis NAME VALUE | click start | click quit | show";
         switch (words[0])
         {
             case "wait" when words.Length == 2 && float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float seconds):
@@ -57,7 +56,7 @@ public static class Program
             case "show":
                 return Show();
             default:
-                return usage;
+                return "commands: wait SECONDS | press BUTTON | key KEYCODE | axis NAME VALUE | click start | click quit | show";
         }
     }
 
@@ -65,7 +64,7 @@ public static class Program
     /// What is on screen: the scene shown, the timer, the chaos bar, the end camera and animation,
     /// and the tally.
     /// </summary>
-    public static string Describe()
+    private static string Describe()
     {
         var parts = new List<string> { $"t={Time.time:0.00}s" };
         if (UnityEngine.Object.FindObjectOfType<CutsceneTransition>())
@@ -102,7 +101,7 @@ public static class Program
     /// <summary>
     /// Each room object, the player and the pet: where they are, what is held, the chaos scores.
     /// </summary>
-    public static string Show()
+    private static string Show()
     {
         var lines = new List<string>();
         foreach (var roomObject in UnityEngine.Object.FindObjectsOfType<RoomObject>())

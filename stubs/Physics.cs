@@ -83,11 +83,14 @@ namespace UnityEngine
                 bool resting = false;
                 for (int i = 0; i < colliders.Length; i++)
                 {
-                    for (int j = 0; j < colliders.Length && bodies[i] == body && !colliders[i].isTrigger; j++)
+                    if (bodies[i] == body && !colliders[i].isTrigger)
                     {
-                        if (!colliders[j].isTrigger && !Dynamic(j) && bodies[j] != body)
+                        for (int j = 0; j < colliders.Length; j++)
                         {
-                            resting |= PushOut(body, colliders[i], colliders[j]);
+                            if (!colliders[j].isTrigger && !Dynamic(j) && bodies[j] != body)
+                            {
+                                resting |= PushOut(body, colliders[i], colliders[j]);
+                            }
                         }
                     }
                 }
