@@ -75,7 +75,7 @@ public class ArmGrabber : MonoBehaviour
 
     private void Update()
     {
-        if (playerController.Instance.UseInput)
+        if (Player_Controller.Instance.UseInput)
         {
             // There are three triggers. A button press toggles. The trigger axis above 0.5 grabs
             // when the hand is empty. Letting go of the axis drops only what the axis grabbed.

@@ -67,10 +67,14 @@ public class PetAI : MonoBehaviour
             agent.enabled = true;
         }
 
-        // Stops the running state coroutine so only one state chain is active at a time.
-        StopAllCoroutines();
+        // Stops the running state coroutine so only one state chain is active at a time. While food
+        // is found nothing is stopped, so eating runs on and restarts the loop itself.
+        if (!foundFood)
+        {
+            StopAllCoroutines();
+        }
         // The int overload of Random.Range excludes the maximum, so state is 1 to 4. Cases 1 and 4
-        // wander (half the time), 2 poops and 3 smells.
+        // wander (half the time), 2 poops or waits and 3 smells.
         state = Random.Range(1, 5);
 
         // With food found, no new state starts. Chasing continues in Update until ReallyEatFood
@@ -86,7 +90,7 @@ public class PetAI : MonoBehaviour
 
                 case 2:
 
-                    if (Random.Range(1, 2) == 1)
+                    if (Random.Range(1, 3) == 1)
                     {
                         StartCoroutine(MakeAPoop());
                         Debug.Log("Making a new Poop");

@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class Player_Controller : MonoBehaviour
 {
-	public Player_Controller Instance;
+	public static Player_Controller Instance;
 
 	[SerializeField] private Transform ownTransform;
 	[SerializeField] private Rigidbody ownRigidbody;

@@ -38,10 +38,13 @@ public class PetTests
         Assert.True(Scenes.Pet.GetComponent<NavMeshAgent>().enabled);
     }
 
-    [Fact]
-    public void J14_HeldFoodIsSmelledChasedAndEaten()
+    [Theory]
+    [InlineData(4f)]
+    [InlineData(0f)]
+    public void J14_HeldFoodIsSmelledChasedAndEaten(float secondsOutOfReach)
     {
         Play.ToRound();
+        Scenes.Pet.transform.position = new Vector3(8, 0.2f, 8);
         Engine.Run(5f);
         var food = Play.Place("Food", new Vector3(0, 0.3f, -5));
         Play.Place("Ball", new Vector3(5, 0.3f, -8));
@@ -53,7 +56,7 @@ public class PetTests
 
         var particles = food.GetComponent<ParticleSystem>();
         Input.SetAxis("RotateVertical", 1);
-        Engine.Run(4f);
+        Engine.Run(secondsOutOfReach);
         Assert.False(particles.isPlaying);
         Input.SetAxis("RotateVertical", -1);
         for (int frame = 0; frame < 200 && !particles.isPlaying; frame++)
