@@ -30,9 +30,9 @@ public class CutsceneTransition : MonoBehaviour
         }
     }
 
-    private IEnumerator WaitForCutsceneToEnd(float incoming)
+    private IEnumerator WaitForCutsceneToEnd(float seconds)
     {
-        yield return new WaitForSeconds(incoming);
+        yield return new WaitForSeconds(seconds);
         // The flag keeps a skipped cutscene from loading scene 1 a second time when the timer runs
         // out.
         if (!sceneEnded)

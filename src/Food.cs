@@ -28,10 +28,10 @@ public class Food : MonoBehaviour
         }
     }
 
-    private IEnumerator DestroyFood(float incoming)
+    private IEnumerator DestroyFood(float seconds)
     {
         particles.Play();
-        yield return new WaitForSeconds(incoming);
+        yield return new WaitForSeconds(seconds);
         particles.Stop();
         Destroy(gameObject);
     }

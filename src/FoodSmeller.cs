@@ -4,14 +4,14 @@ public class FoodSmeller : MonoBehaviour
 {
     public PetAI pet;
 
-    private void OnTriggerEnter(Collider collision)
+    private void OnTriggerEnter(Collider other)
     {
         // Any food-tagged trigger hit becomes the pet's target; the latest one wins.
-        if (collision.gameObject.tag == "food")
+        if (other.gameObject.tag == "food")
         {
             Debug.Log("Found food");
             pet.foundFood = true;
-            pet.food = collision.gameObject.transform;
+            pet.food = other.gameObject.transform;
         }
     }
 }

@@ -184,9 +184,9 @@ public class PetAI : MonoBehaviour
     /// <summary>
     /// Points the pet at this food and keeps the smell sphere on only while the food is held.
     /// </summary>
-    public void ForceToSmell(Transform inComingFood, bool isHeld)
+    public void ForceToSmell(Transform incomingFood, bool isHeld)
     {
-        food = inComingFood;
+        food = incomingFood;
         smellradius.enabled = isHeld;
         foodInPlayerHand = isHeld;
     }

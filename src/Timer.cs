@@ -35,12 +35,12 @@ public class Timer : MonoBehaviour
         // Time.deltaTime is the fixed step here; counting stops once the game is finished.
         if (running && !GameManager.instance.IsGameFinished)
         {
-            SubstractTime();
+            SubtractTime();
             UIManager.instance.UpdateTimerUI(secondsLeft);
         } 
     }
 
-    private void SubstractTime() 
+    private void SubtractTime() 
     {
         secondsLeft -= Time.deltaTime;
 
