@@ -103,11 +103,10 @@ public class ArmGrabber : MonoBehaviour
     {
         if (grabbedObject != null)
         {
-            var force = handPosition.position - grabbedObject.OwnRigidbody.position;
-            var magnitude = force.magnitude;
+            var offset = handPosition.position - grabbedObject.OwnRigidbody.position;
             // Velocity is 10x the offset, so an object 0.3 units from the hand moves at 3 units/s
             // and settles onto it.
-            grabbedObject.OwnRigidbody.velocity = force * 10f;
+            grabbedObject.OwnRigidbody.velocity = offset * 10f;
         }
     }
 
@@ -133,9 +132,9 @@ public class ArmGrabber : MonoBehaviour
         }
     }
 
-    private void DropObject(Vector3 dropForce)
+    private void DropObject(Vector3 dropVelocity)
     {
-        grabbedObject.OwnRigidbody.velocity = dropForce;
+        grabbedObject.OwnRigidbody.velocity = dropVelocity;
         grabbedObject.GetDropped();
         grabbedObject = null;
     }
