@@ -113,7 +113,7 @@ public class RoomObjectManager : MonoBehaviour
                 // Y is made non-negative so throws never point into the floor; speed ranges from 2
                 // to 14.
                 normalized.y = Mathf.Abs(normalized.y);
-                allObjects[i].OwnRigidbody.velocity = normalized * UnityEngine.Random.RandomRange(2f, 14f);
+                allObjects[i].OwnRigidbody.velocity = normalized * UnityEngine.Random.Range(2f, 14f);
                 allObjects[i].OwnRigidbody.angularVelocity = normalized * 3;
             }
         }

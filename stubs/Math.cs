@@ -166,8 +166,6 @@ namespace UnityEngine
 
         public static float Range(float min, float max) => min + (max - min) * value;
 
-        public static float RandomRange(float min, float max) => Range(min, max);
-
         public static Vector3 insideUnitSphere
         {
             get
