@@ -67,20 +67,16 @@ public class PetAI : MonoBehaviour
             agent.enabled = true;
         }
 
-        // Stops the running state coroutine so only one state chain is active at a time. While food
-        // is found nothing is stopped, so eating runs on and restarts the loop itself.
-        if (!foundFood)
-        {
-            StopAllCoroutines();
-        }
         // The int overload of Random.Range excludes the maximum, so state is 1 to 4. Cases 1 and 4
         // wander (half the time), 2 poops or waits and 3 smells.
         state = Random.Range(1, 5);
 
-        // With food found, no new state starts. Chasing continues in Update until ReallyEatFood
-        // clears foundFood and restarts the loop.
+        // With food found, no new state starts and nothing is stopped, so eating runs on. Chasing
+        // continues in Update until ReallyEatFood clears foundFood and restarts the loop.
         if (!foundFood)
         {
+            // Stops the running state coroutine so only one state chain is active at a time.
+            StopAllCoroutines();
             switch (state)
             {
                 case 1:
