@@ -4,7 +4,7 @@ using Xunit;
 public class MenuAndRoundTests
 {
     [Fact]
-    public void J1_IntroLoadsTheMenuAfterItsClipOrAtOnceOnEscape()
+    public void IntroLoadsTheMenuAfterItsClipOrAtOnceOnEscape()
     {
         Play.FromStart();
         Engine.Run(2.9f);
@@ -22,7 +22,7 @@ public class MenuAndRoundTests
     }
 
     [Fact]
-    public void J2_StartHidesTheMenuAndStartsOneRound()
+    public void StartHidesTheMenuAndStartsOneRound()
     {
         Play.ToRound();
         Assert.False(Scenes.MenuCanvas.activeInHierarchy);
@@ -34,7 +34,7 @@ public class MenuAndRoundTests
     }
 
     [Fact]
-    public void J3_TimerCountsDownFromTheMusicLengthAndEndsTheRound()
+    public void TimerCountsDownFromTheMusicLengthAndEndsTheRound()
     {
         Play.ToRound();
         Engine.Run(10f);
@@ -47,7 +47,7 @@ public class MenuAndRoundTests
     }
 
     [Fact]
-    public void J4_EndShowsTheEndCameraThenTheAnimationThenTheTally()
+    public void EndShowsTheEndCameraThenTheAnimationThenTheTally()
     {
         Play.ToRound();
         Engine.Run(60.1f);
@@ -65,7 +65,7 @@ public class MenuAndRoundTests
     }
 
     [Fact]
-    public void J5_StartAtTheEndReloadsTheMenuAloneAndANewRoundCanStart()
+    public void StartAtTheEndReloadsTheMenuAloneAndANewRoundCanStart()
     {
         Play.ToRound();
         Engine.Run(62f);
@@ -83,7 +83,7 @@ public class MenuAndRoundTests
     }
 
     [Fact]
-    public void J6_QuitButtonQuits()
+    public void QuitButtonQuits()
     {
         Play.ToMenu();
         bool quit = false;

@@ -10,7 +10,7 @@ public class PetTests
     private static PetAI Pet => Scenes.Pet.GetComponent<PetAI>();
 
     [Fact]
-    public void J13_PetWandersPoopsSmellsAndJumpsAtWalls()
+    public void PetWandersPoopsSmellsAndJumpsAtWalls()
     {
         var console = Console.Out;
         var output = new StringWriter();
@@ -41,7 +41,7 @@ public class PetTests
     [Theory]
     [InlineData(4f)]
     [InlineData(0f)]
-    public void J14_HeldFoodIsSmelledChasedAndEaten(float secondsOutOfReach)
+    public void HeldFoodIsSmelledChasedAndEaten(float secondsOutOfReach)
     {
         Play.ToRound();
         Scenes.Pet.transform.position = new Vector3(8, 0.2f, 8);
@@ -71,7 +71,7 @@ public class PetTests
     }
 
     [Fact]
-    public void J15_CarriedPetDetachesAndHopsHomeAfterLyingStill()
+    public void CarriedPetDetachesAndHopsHomeAfterLyingStill()
     {
         Play.ToRound();
         Engine.Run(5f);

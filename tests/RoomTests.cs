@@ -8,7 +8,7 @@ using Xunit;
 public class RoomTests
 {
     [Fact]
-    public void J7_PlayerWalksWhereTheHeadFacesTurnsAndStopsWhenInputIsOff()
+    public void PlayerWalksWhereTheHeadFacesTurnsAndStopsWhenInputIsOff()
     {
         Play.ToRound();
         Input.SetAxis("MoveVertical", 1);
@@ -32,7 +32,7 @@ public class RoomTests
     }
 
     [Fact]
-    public void J8_ArmGrabsToTheHandThrowsForwardAndTheOtherArmCannotTakeIt()
+    public void ArmGrabsToTheHandThrowsForwardAndTheOtherArmCannotTakeIt()
     {
         Play.ToRound();
         var ball = Play.Place("Ball", new Vector3(0, 0.3f, -5));
@@ -61,7 +61,7 @@ public class RoomTests
     }
 
     [Fact]
-    public void J9_ArmMeshesTurnTowardThePositioners()
+    public void ArmMeshesTurnTowardThePositioners()
     {
         Play.ToRound();
         Engine.Run(1f);
@@ -72,7 +72,7 @@ public class RoomTests
     }
 
     [Fact]
-    public void J10_ChaosBarFollowsWhereObjectsLie()
+    public void ChaosBarFollowsWhereObjectsLie()
     {
         Play.ToRound();
         Scenes.Pet.SetActive(false);
@@ -88,7 +88,7 @@ public class RoomTests
     }
 
     [Fact]
-    public void J11_MostObjectsAreThrownSoonAfterTheRoundStarts()
+    public void MostObjectsAreThrownSoonAfterTheRoundStarts()
     {
         Play.ToRound();
         Engine.Run(1.2f);
@@ -102,7 +102,7 @@ public class RoomTests
     }
 
     [Fact]
-    public void J12_CollisionsAndPickUpsPlaySoundsButThePlayerMakesNone()
+    public void CollisionsAndPickUpsPlaySoundsButThePlayerMakesNone()
     {
         var console = Console.Out;
         var output = new StringWriter();
